@@ -1,0 +1,53 @@
+#pragma warning disable 1591
+
+namespace WelvaVan.Properties {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    internal class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resources() {
+        }
+        
+        /// <summary>
+        ///   The cached ResourceManager instance which is used by this class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                unchecked {
+                    if (ReferenceEquals(resourceMan, null)) {
+                        global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("WelvaVan.Properties.Resources", typeof(Resources).Assembly);
+                        resourceMan = temp;
+                    }
+                    return resourceMan;
+                }
+            }
+        }
+        
+        /// <summary>
+        ///  Overrides the current thread's CurrentCulture property for all
+        ///  resource lookups using this strongly typed resource class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        public static global::System.Globalization.CultureInfo Culture {
+            get {
+                unchecked {
+                    return resourceCulture;
+                }
+            }
+            set {
+                unchecked {
+                    resourceCulture = value;
+                }
+            }
+        }
+    }
+}
+
+#pragma warning restore 1591
