@@ -1,0 +1,4 @@
+using Xunit;
+
+// One display and WinForms: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
