@@ -118,6 +118,7 @@ namespace WelvaVan
 						if(i == cbInventarios.SelectedIndex) 
 						{
 							idInventario = grpRow["inventario"] as String;
+							iFilial = "";
 							break;
 						}
 						i++;
@@ -163,8 +164,8 @@ namespace WelvaVan
 		{
 			try 
 			{
-				// The branch is looked up once per form and cached; an inventory without one stops
-				// every count with an error.
+				// The branch is looked up once for each inventory chosen in the combo, which clears
+				// it; an inventory without one stops every count with an error.
 				if(iFilial.Length == 0) 
 				{
 					DataSet dsInv = conn.ExecuteCMD("millenium.inventarios.consulta", "inventario", idInventario, "filial");

@@ -17,6 +17,8 @@ namespace WelvaVan.Tests
 
 		public Ambiente()
 		{
+			// The registry stand-in keeps its keys in a fresh folder too.
+			Environment.SetEnvironmentVariable("WELVAVAN_REGISTRO", banco + ".reg");
 			servidor = new Servidor(banco);
 			conn = new WTSConn("127.0.0.1", servidor.Inicia(0), false);
 		}
@@ -41,6 +43,8 @@ namespace WelvaVan.Tests
 		{
 			servidor.Para();
 			File.Delete(banco);
+			if (Directory.Exists(banco + ".reg"))
+				Directory.Delete(banco + ".reg", true);
 		}
 	}
 }
