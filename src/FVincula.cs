@@ -23,7 +23,11 @@ namespace WelvaVan
 
         public void start()
         {
-			tabControl1.SelectedIndex = 0;
+			// Setting the index that the tab already has raises no SelectedIndexChanged.
+			if (tabControl1.SelectedIndex == 0)
+				tabControl1_SelectedIndexChanged(tabControl1, EventArgs.Empty);
+			else
+				tabControl1.SelectedIndex = 0;
         }
 		private void tabControl1_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
@@ -337,7 +341,7 @@ namespace WelvaVan
 						//PREENCHE
 						ds = conn.ExecuteCMD("millenium.embarques.incluir",
 							"COD_EMBARQUE|ITENS|TRANSPORTADORA|STATUS|FILIAL|DATA_EMBARQUE|REDESPACHO",
-							COD_NOVO +"|"+ cod +"|"+idTransp.ToString()+"|0|"+idFilial.ToString ()+"|"+DateTime.Today.ToString ("ddMMyyyy")+"|F", "EMBARQUE");
+							COD_NOVO +"|<<@>>  "+ cod +"  <<@>>|"+idTransp.ToString()+"|0|"+idFilial.ToString ()+"|"+DateTime.Today.ToString ("ddMMyyyy")+"|F", "EMBARQUE");
 					}
 					else
 					{
@@ -364,7 +368,7 @@ namespace WelvaVan
 							conn.ExecuteCMD("millenium.embarques.alterar", n, p, "");
 						}
 					}
-					tabControl1.SelectedIndex = 0;
+					start();
 				}
 			}
 			catch (Exception ex)
