@@ -214,18 +214,23 @@ namespace WelvaVan
 			// move to the end of the list.
 			foreach (itensProd ip in pa.itens.ToArray())
 			{
-				if (ip.cor == cor & ip.estampa == estampa & ip.tamanho == tamanho & ip.quantidade-ip.conferido > 0)
+				// A read matches lines with something pending; an undo (negative qtde) matches
+				// lines with something checked.
+				if (ip.cor == cor & ip.estampa == estampa & ip.tamanho == tamanho &
+					(qtde < 0 ? ip.conferido > 0 : ip.quantidade-ip.conferido > 0))
 				{
 					// qtde is spread over matching lines up to each line's quantidade. Example:
 					// two lines of 3 and 2 with nothing checked and qtde 4 give conferido 3 on the
-					// first and 1 on the second. A negative qtde (undo) lowers conferido but never
-					// below what the line already had minus qtde.
+					// first and 1 on the second. A negative qtde (undo) lowers conferido the same
+					// way, down to 0 on each line.
 					int		soconf = ip.conferido+qc;
 					if (soconf > ip.quantidade)
 						soconf = ip.quantidade;
+					if (soconf < 0)
+						soconf = 0;
 					// With qtde 0 the call only looks up the first line that still has something
 					// pending, and changes nothing.
-					if (qc > 0)
+					if (qc != 0)
 					{
 						qc -= soconf-ip.conferido;
 						pa.itens.Remove(ip);
@@ -242,7 +247,7 @@ namespace WelvaVan
 				}
 			}
 			// Also thrown when every matching line is already fully checked, so a read beyond the
-			// ordered quantity fails here.
+			// ordered quantity fails here, and on an undo when no matching line has anything checked.
 			throw new WTSError("Nenhum lote encontrado para referencia");
 		}
 		/// <summary>
@@ -868,8 +873,8 @@ namespace WelvaVan
 		}
 		/// <summary>
 		/// Writes at most one record from py for this line and uses up that much of it. Example:
-		/// line qtde 5 and a py entry of 3 writes 3, drops the entry and returns 2. The caller does
-		/// not loop on the remainder, so each line takes a single entry.
+		/// line qtde 5 and a py entry of 3 writes 3, drops the entry and returns 2. The caller calls
+		/// it again with the remainder until that is 0, which is also returned when no entry matches.
 		/// </summary>
 		int CheckQtde(ref string strProd, int produto, itensProd it, int qtde)
 		{
@@ -911,6 +916,11 @@ namespace WelvaVan
 				// Saving is refused while FillItems still finds pending lines.
 				if (totalPend != 0)
 					throw new WTSError("Ainda existem itens para conferir");
+				FVolumes	fVolumes = new FVolumes();
+
+				fVolumes.conn = conn;
+				fVolumes.CarregaTipos(pesoTot);
+				fVolumes.ShowDialog();
 				string		strProd = "";
 				prodConf	pp;
 
@@ -927,7 +937,7 @@ namespace WelvaVan
 					foreach (itensProd ip in pi2.itens)
 					{
 						int		conferido = ip.quantidade;
-						if (conferido > 0)
+						while (conferido > 0)
 						{
 							conferido = CheckQtde(ref strProd, pi2.produto, ip, conferido);
 						}
@@ -951,10 +961,10 @@ namespace WelvaVan
 								+ (row["tipo"] as string);
 
 				// Marks the order as checked and not in progress, sending the product records
-				// between the <<@>> markers.
+				// between the <<@>> markers, and the volumes.
 				conn.ExecuteCMD("millenium.prefaturamentos.altera",
-								"prefaturamento|filial|conferencia|conferindo|conferido|produtos|numero|pedidov|data|cliente|tipo",
-								pref + "|" + filial + "|T|F|T|<<@>>  " + strProd + "  <<@>>|" + dadosPref,
+								"prefaturamento|filial|conferencia|conferindo|conferido|produtos|caixas|numero|pedidov|data|cliente|tipo",
+								pref + "|" + filial + "|T|F|T|<<@>>  " + strProd + "  <<@>>|" + fVolumes.strCaixas() + "|" + dadosPref,
 								"");
 				// seta o conferido + pref.
 				conn.ExecuteCMD("wtssystem.direct.PassThrough",
