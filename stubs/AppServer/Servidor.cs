@@ -215,7 +215,7 @@ namespace AppServer
 			return Encoding.ASCII.GetString(corpo);
 		}
 
-		public string Responde(string corpo)
+		string Responde(string corpo)
 		{
 			try
 			{
@@ -225,9 +225,9 @@ namespace AppServer
 					string sql;
 					string[] grava;
 					if (p.Metodo.Equals("wtssystem.direct.passthrough", StringComparison.OrdinalIgnoreCase))
-						return Executa(p.Params["script"], p);
+						return Executa(new string[] { p.Params["script"] }, p);
 					if (Consultas.TryGetValue(p.Metodo, out sql))
-						return Executa(sql, p);
+						return Executa(sql.Split(';'), p);
 					if (Gravacoes.TryGetValue(p.Metodo, out grava))
 						return Grava(p, grava[0], grava[1], grava[2]);
 					throw new Exception("Método desconhecido: " + p.Metodo);
@@ -251,9 +251,11 @@ namespace AppServer
 			return cmd;
 		}
 
-		string Executa(string script, Pedido p)
+		/// <summary>
+		/// Runs the statements in turn; the last one gives the rows.
+		/// </summary>
+		string Executa(string[] sqls, Pedido p)
 		{
-			string[] sqls = script.Split(';');
 			for (int i = 0; i < sqls.Length - 1; i++)
 				using (SqliteCommand cmd = Comando(sqls[i], p))
 					cmd.ExecuteNonQuery();
