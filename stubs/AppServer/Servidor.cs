@@ -324,31 +324,40 @@ namespace AppServer
 		}
 
 		/// <summary>
-		/// Inserts the fields that are columns of the table, with the values bound as parameters;
-		/// returns the new rowid.
+		/// Binds as @p0, @p1, ... the fields that are columns of the table, the key left out, and
+		/// returns their column names in that order.
 		/// </summary>
-		long Insere(string tabela, Dictionary<string, string> campos, string chave, object valorChave)
+		List<string> Vincula(SqliteCommand cmd, string tabela, Dictionary<string, string> campos, string chave)
 		{
 			List<string> colunas = Colunas(tabela);
-			SqliteCommand cmd = new SqliteCommand("", db);
-			string nomes = "", valores = "";
-			if (chave != null)
-			{
-				nomes = chave;
-				valores = "@chave";
-				cmd.Parameters.AddWithValue("@chave", valorChave);
-			}
+			List<string> nomes = new List<string>();
 			foreach (KeyValuePair<string, string> c in campos)
 			{
 				if (!colunas.Contains(c.Key.ToLower()) || c.Key.Equals(chave, StringComparison.OrdinalIgnoreCase))
 					continue;
-				nomes += (nomes == "" ? "" : ", ") + c.Key.ToLower();
-				valores += (valores == "" ? "" : ", ") + "@p" + cmd.Parameters.Count;
-				cmd.Parameters.AddWithValue("@p" + cmd.Parameters.Count, c.Value);
+				cmd.Parameters.AddWithValue("@p" + nomes.Count, c.Value);
+				nomes.Add(c.Key.ToLower());
 			}
-			using (cmd)
+			return nomes;
+		}
+
+		/// <summary>
+		/// Inserts the fields that are columns of the table, with the key's value when a key is
+		/// given; returns the new rowid.
+		/// </summary>
+		long Insere(string tabela, Dictionary<string, string> campos, string chave, object valorChave)
+		{
+			using (SqliteCommand cmd = new SqliteCommand("", db))
 			{
-				cmd.CommandText = "INSERT INTO " + tabela + " (" + nomes + ") VALUES (" + valores + ")";
+				List<string> nomes = Vincula(cmd, tabela, campos, chave);
+				List<string> valores = nomes.ConvertAll(n => "@p" + nomes.IndexOf(n));
+				if (chave != null)
+				{
+					nomes.Insert(0, chave);
+					valores.Insert(0, "@chave");
+					cmd.Parameters.AddWithValue("@chave", valorChave);
+				}
+				cmd.CommandText = "INSERT INTO " + tabela + " (" + string.Join(", ", nomes) + ") VALUES (" + string.Join(", ", valores) + ")";
 				cmd.ExecuteNonQuery();
 				cmd.CommandText = "SELECT last_insert_rowid()";
 				return (long)cmd.ExecuteScalar();
@@ -363,18 +372,11 @@ namespace AppServer
 			else
 			{
 				id = p.Params[chave];
-				List<string> colunas = Colunas(tabela);
 				using (SqliteCommand cmd = new SqliteCommand("", db))
 				{
-					string sets = "";
-					foreach (KeyValuePair<string, string> c in p.Params)
-					{
-						if (!colunas.Contains(c.Key.ToLower()) || c.Key.Equals(chave, StringComparison.OrdinalIgnoreCase))
-							continue;
-						sets += (sets == "" ? "" : ", ") + c.Key.ToLower() + " = @p" + cmd.Parameters.Count;
-						cmd.Parameters.AddWithValue("@p" + cmd.Parameters.Count, c.Value);
-					}
-					cmd.CommandText = "UPDATE " + tabela + " SET " + sets + " WHERE " + chave + " = @chave";
+					List<string> nomes = Vincula(cmd, tabela, p.Params, chave);
+					cmd.CommandText = "UPDATE " + tabela + " SET " + string.Join(", ", nomes.ConvertAll(n => n + " = @p" + nomes.IndexOf(n))) +
+						" WHERE " + chave + " = @chave";
 					cmd.Parameters.AddWithValue("@chave", id);
 					if (cmd.ExecuteNonQuery() == 0)
 						throw new Exception("Registro não encontrado: " + id);
