@@ -37,8 +37,9 @@ namespace WelvaVan
 
         /// <summary>
         /// Names and values are "|"-separated lists paired by position. A value enclosed in
-        /// "&lt;&lt;@&gt;&gt;" markers is inserted as raw element content. Without OneRecord the
-        /// output is itself wrapped in those markers, so it can be passed as such a value.
+        /// "&lt;&lt;@&gt;&gt;" markers is inserted as raw element content, and any other is escaped
+        /// into its attribute. Without OneRecord the output is itself wrapped in those markers, so
+        /// it can be passed as such a value.
         /// </summary>
         public String MakeStrDS(String dsName, String paramNames, String paramValues, bool OneRecord)
         {
@@ -80,7 +81,7 @@ namespace WelvaVan
                         vp = paramValues.Substring(p, paramValues.Length - p).IndexOf("|") + p;
                         string paramValue = paramValues.Substring(p, vp - p);
                         p = vp + 1;
-                        Result = Result + "   <" + dsName + " name=\"" + paramName + "\" value=\"" + paramValue + "\"/>";
+                        Result = Result + "   <" + dsName + " name=\"" + paramName + "\" value=\"" + EscapaXml(paramValue) + "\"/>";
                     }
 
                 }
@@ -89,13 +90,14 @@ namespace WelvaVan
                     paramName = paramNames.Substring(i, paramNames.Length - i);
                     if (paramValues.Substring(p, Math.Min(5, paramValues.Length - p)).Equals("<<@>>")) // inicia strDS
                     {
-                        string paramValue = paramValues.Substring(p + 5, paramValues.Length - p - 6);
+                        // As above, the closing "<<@>>" and the one character before it are dropped.
+                        string paramValue = paramValues.Substring(p + 5, paramValues.Length - p - 11);
                         Result = Result + "   <" + paramName + ">" + paramValue + "</" + paramName + ">";
                         break;
                     }
 
                     string paramValue2 = paramValues.Substring(p, paramValues.Length - p);
-                    Result = Result + "   <" + dsName + " name=\"" + paramName + "\" value=\"" + paramValue2 + "\"/>";
+                    Result = Result + "   <" + dsName + " name=\"" + paramName + "\" value=\"" + EscapaXml(paramValue2) + "\"/>";
                     break;
                 }
             }
@@ -108,6 +110,11 @@ namespace WelvaVan
             return Result;
         }
 
+        private static string EscapaXml(string valor)
+        {
+            return valor.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
+        }
+
         public bool LocateRow(DataSet dsName, String FieldName, String FieldValue, out DataRow resultRow)
         {
             bool ret = false;
@@ -117,11 +124,11 @@ namespace WelvaVan
                 foreach (DataRow dr in dt.Rows)
                 {
                     string str = dr[FieldName] as string;
-                    if (str.Equals(FieldValue))
+                    if (string.Equals(str, FieldValue))
                     {
                         ret = true;
                         resultRow = dr;
-                        break;
+                        return ret;
                     }
                 }
             }
@@ -138,7 +145,7 @@ namespace WelvaVan
                 {
                     ret = true;
                     resultRow = dr;
-                    break;
+                    return ret;
                 }
             }
             return ret;
@@ -209,13 +216,13 @@ namespace WelvaVan
                 {
                     Int32 retCount;
                     NetworkStream stream = TryConnect().GetStream();
-                    // Framing header carrying the body's character count. ASCII encoding gives one
+                    // Framing header carrying the body's character count. Code page 1252 gives one
                     // byte per character, so this also equals the byte count.
                     strRes = @"#XML>" + strRes.Length + "<" + strRes;
 
                     for (int start = 0; start <= strRes.Length; start += 2048)
                     {
-                        Byte[] data = Encoding.ASCII.GetBytes(strRes.Substring(start, Math.Min(strRes.Length - start, 2048)));
+                        Byte[] data = Encoding.GetEncoding(1252).GetBytes(strRes.Substring(start, Math.Min(strRes.Length - start, 2048)));
                         // Send the message to the connected TcpServer. 
                         stream.Write(data, 0, data.Length);
                     }
@@ -230,7 +237,7 @@ namespace WelvaVan
                         retCount = stream.Read(data, 0, data.Length);
 
                         // Translate byte array to string
-                        string responseData = System.Text.Encoding.ASCII.GetString(data, 0, retCount);
+                        string responseData = System.Text.Encoding.GetEncoding(1252).GetString(data, 0, retCount);
 
                         strRes = strRes + responseData;
                         // A zero-byte read means the server closed the connection. This error,

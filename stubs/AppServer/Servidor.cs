@@ -50,7 +50,7 @@ namespace AppServer
 		static readonly Regex Campo = new Regex("<\\w+ name=\"([^\"]*)\" value=\"(.*?)\"/>", Opcoes);
 
 		/// <summary>
-		/// Values are not escaped by the client, so each is read up to its closing quote.
+		/// Values come XML-escaped in their attributes, and are unescaped here.
 		/// </summary>
 		public static Pedido Le(string corpo)
 		{
@@ -62,7 +62,7 @@ namespace AppServer
 			{
 				if (m.Groups[1].Success)
 				{
-					p.Params[m.Groups[1].Value] = m.Groups[2].Value;
+					p.Params[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
 					continue;
 				}
 				List<Dictionary<string, string>> registros = new List<Dictionary<string, string>>();
@@ -70,7 +70,7 @@ namespace AppServer
 				{
 					Dictionary<string, string> campos = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 					foreach (Match c in Campo.Matches(r.Groups[2].Value))
-						campos[c.Groups[1].Value] = c.Groups[2].Value;
+						campos[c.Groups[1].Value] = WebUtility.HtmlDecode(c.Groups[2].Value);
 					registros.Add(campos);
 				}
 				p.Datasets[m.Groups[3].Value.ToLower()] = registros;
@@ -193,7 +193,7 @@ namespace AppServer
 		}
 
 		/// <summary>
-		/// Reads "#XML>" + length + "&lt;" + body; null when the connection ends.
+		/// Reads "#XML>" + length + "&lt;" + body, in code page 1252; null when the connection ends.
 		/// </summary>
 		static string LeCorpo(NetworkStream s)
 		{
@@ -212,7 +212,7 @@ namespace AppServer
 				if (n == 0)
 					return null;
 			}
-			return Encoding.ASCII.GetString(corpo);
+			return Encoding.GetEncoding(1252).GetString(corpo);
 		}
 
 		string Responde(string corpo)

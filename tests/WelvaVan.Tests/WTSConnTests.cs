@@ -15,15 +15,19 @@ namespace WelvaVan.Tests
 			WTSConn conn = new WTSConn("127.0.0.1", 1, false);
 			Assert.Equal("   <param name=\"a\" value=\"1\"/>   <param name=\"b\" value=\"x y\"/>",
 				conn.MakeStrDS("param", "a|b", "1|x y", true));
+			Assert.Equal("   <param name=\"a\" value=\"&lt;1&gt;\"/>   <param name=\"b\" value=\"x &amp; &quot;y&quot;\"/>",
+				conn.MakeStrDS("param", "a|b", "<1>|x & \"y\"", true));
 		}
 
 		[Fact]
-		public void MakeStrDS_DatasetInTheMiddle()
+		public void MakeStrDS_EmbeddedDataset()
 		{
 			WTSConn conn = new WTSConn("127.0.0.1", 1, false);
 			string itens = "<iten>" + conn.MakeStrDS("ITEN", "ORIGEM|TIPO_ORIGEM", "5|S", true) + "</iten>";
 			Assert.Equal("   <param name=\"STATUS\" value=\"0\"/>   <ITENS>  " + itens + " </ITENS>   <param name=\"EMBARQUE\" value=\"7\"/>",
 				conn.MakeStrDS("param", "STATUS|ITENS|EMBARQUE", "0|<<@>>  " + itens + "  <<@>>|7", true));
+			Assert.Equal("   <param name=\"STATUS\" value=\"0\"/>   <ITENS>  " + itens + " </ITENS>",
+				conn.MakeStrDS("param", "STATUS|ITENS", "0|<<@>>  " + itens + "  <<@>>", true));
 		}
 
 		[Fact]
@@ -57,7 +61,7 @@ namespace WelvaVan.Tests
 						cli = ouvinte.AcceptTcpClient();
 						continue;
 					}
-					byte[] b = Encoding.ASCII.GetBytes(resposta);
+					byte[] b = Encoding.GetEncoding(1252).GetBytes(resposta);
 					s.Write(b, 0, b.Length);
 				}
 				cli.Close();
@@ -70,12 +74,16 @@ namespace WelvaVan.Tests
 		public void ExecuteCMD_FieldFirstSeenInALaterRow()
 		{
 			WTSConn conn = new WTSConn("127.0.0.1", Servidor("<Results><Row ID=\"1\"><Field Name=\"A\" Value=\"1\"/></Row>" +
-				"<Row ID=\"2\"><Field Name=\"A\" Value=\"2\"/><Field Name=\"B\" Value=\"&#233;\"/></Row></Results><XMLEND/>"), false);
-			DataTable t = conn.ExecuteCMD("m", "x", "1", "A|B").Tables[0];
+				"<Row ID=\"2\"><Field Name=\"A\" Value=\"ação\"/><Field Name=\"B\" Value=\"&#233;\"/></Row></Results><XMLEND/>"), false);
+			DataSet ds = conn.ExecuteCMD("m", "x", "1", "A|B");
+			DataTable t = ds.Tables[0];
 			Assert.Equal(2, t.Rows.Count);
-			Assert.Equal("2", t.Rows[1]["A"]);
+			Assert.Equal("ação", t.Rows[1]["A"]);
 			Assert.Equal("é", t.Rows[1]["B"]);
 			Assert.True(t.Rows[0].IsNull("B"));
+			DataRow r;
+			Assert.True(conn.LocateRow(ds, "B", "é", out r));
+			Assert.Same(t.Rows[1], r);
 		}
 
 		[Fact]
