@@ -119,6 +119,8 @@ namespace WelvaVan
 						{
 							idInventario = grpRow["inventario"] as String;
 							iFilial = "";
+							// Counted too, so the first row of a later table does not match again.
+							i++;
 							break;
 						}
 						i++;
@@ -276,12 +278,16 @@ namespace WelvaVan
 						// An empty lot keeps the screen in lot mode until something is entered.
 						if(tbBarra.Text.Length > 0) 
 						{
-							// Percorre agrupamento
+							// Percorre agrupamento, from the first lot-controlled row on: the rows
+							// before it were counted when the barcode was read.
+							bool loteAchado = false;
 							foreach(DataTable grpTable in dsItens.Tables) 
 							{
 								foreach(DataRow grpRow in grpTable.Rows) 
 								{
-									Entra_Produto(grpRow, tbBarra.Text);
+									loteAchado |= (grpRow["controla_lote"] as String).Equals("T");
+									if(loteAchado)
+										Entra_Produto(grpRow, tbBarra.Text);
 								}
 							}
 							Qtde = 1;

@@ -212,7 +212,8 @@ namespace WelvaVan
 			// Iterates a snapshot because matching entries are removed and re-added to pa.itens
 			// inside the loop. The struct is copied out, changed and appended, so updated items
 			// move to the end of the list.
-			foreach (itensProd ip in pa.itens.ToArray())
+			itensProd[]	antes = pa.itens.ToArray();
+			foreach (itensProd ip in antes)
 			{
 				// A read matches lines with something pending; an undo (negative qtde) matches
 				// lines with something checked.
@@ -248,6 +249,9 @@ namespace WelvaVan
 			}
 			// Also thrown when every matching line is already fully checked, so a read beyond the
 			// ordered quantity fails here, and on an undo when no matching line has anything checked.
+			// The lines go back to how they were, so a read that does not fit changes nothing.
+			pa.itens.Clear();
+			pa.itens.AddRange(antes);
 			throw new WTSError("Nenhum lote encontrado para referencia");
 		}
 		/// <summary>
@@ -353,10 +357,9 @@ namespace WelvaVan
 				}
 			}
 			// Sort by stock location, then product code, so the pending list and the next item
-			// shown follow the picking route. A null local (no match in the LEFT JOIN) would make
-			// CompareTo throw here.
+			// shown follow the picking route. A null local (no match in the LEFT JOIN) sorts first.
 			pi.Sort (delegate(prodInfo p1, prodInfo p2) { 
-						int		cmp = p1.local.CompareTo(p2.local);
+						int		cmp = string.Compare(p1.local, p2.local);
 						if (cmp == 0)
 							cmp = p1.codigo.CompareTo(p2.codigo);
 						return cmp; } );
@@ -530,10 +533,10 @@ namespace WelvaVan
 					// atualiza os itens
 					foreach (itensProd ip3 in pa.itens)
 					{
-						// Replaces the first line with the same colour, estampa and tamanho. With
+						// Replaces the line itself (same item, colour, estampa and tamanho). With
 						// several lines of that combination, the others keep lotesok false.
 						if (ip3.cor == item.cor & ip3.estampa == item.estampa &
-							ip3.tamanho == item.tamanho)
+							ip3.tamanho == item.tamanho & ip3.item == item.item)
 						{
 							pa.itens.Remove(ip3);
 							break;
@@ -650,8 +653,8 @@ namespace WelvaVan
 				Close();
 		}
 		/// <summary>
-		/// Records the read in pc, which undo and saving rely on, then adds its quantity to the
-		/// matching lines.
+		/// Adds the read's quantity to the matching lines, then records the read in pc, which undo
+		/// and saving rely on.
 		/// </summary>
 		private void AddProdCNF(int prd, int cor, int est, string tam, string lote, int qtd)
 		{
@@ -663,9 +666,9 @@ namespace WelvaVan
 			pp.tamanho = tam;
 			pp.lote = lote;
 			pp.quantidade = qtd;
-			pc.Add(pp);
 			prodInfo	pa = LocalizaProd(prd);
 			LocalizaItem2(pa, cor, est, tam, qtd);
+			pc.Add(pp);
 		}
 		/// <summary>
 		/// Second step of a batch read: Barra holds the product barcode from the first step, and
@@ -847,9 +850,11 @@ namespace WelvaVan
 					{
 						prodInfo		pi = LocalizaProd(pp.produto);
 						// Undo passes the negative quantity so the checked count goes back. Only
-						// the first read matching product and batch is removed.
+						// the first read matching product and batch is removed. A line whose
+						// batches were never loaded (checked when the order was loaded) has none
+						// to give back.
 						itensProd		it = LocalizaItem2(pi, pp.cor, pp.estampa, pp.tamanho, pp.quantidade*-1);
-						if (pi.lote)
+						if (pi.lote & it.lotes != null)
 						{
 							foreach (infoLote li in it.lotes)
 							{
@@ -873,7 +878,8 @@ namespace WelvaVan
 		}
 		/// <summary>
 		/// Writes at most one record from py for this line and uses up that much of it. Example:
-		/// line qtde 5 and a py entry of 3 writes 3, drops the entry and returns 2. The caller calls
+		/// line qtde 5 and a py entry of 3 writes 3, drops the entry and returns 2; line qtde 2 and
+		/// a py entry of 3 writes 2 and leaves 1 in the entry for the next line. The caller calls
 		/// it again with the remainder until that is 0, which is also returned when no entry matches.
 		/// </summary>
 		int CheckQtde(ref string strProd, int produto, itensProd it, int qtde)
@@ -885,7 +891,7 @@ namespace WelvaVan
 				if (produto == pp.produto & it.cor == pp.cor & it.estampa == pp.estampa
 					& it.tamanho == pp.tamanho & qtde > 0)
 				{
-					strProd += "<produto>" + conn.MakeStrDS("produto", "PRODUTO|COR|ESTAMPA|TAMANHO|LOTE|ITEM|QUANTIDADE|QUANTIDADENC|CONFERIDO|PROPORCAO|QTDE_PROP|S_ESTAMPA|S_COR|S_TAMANHO|S_LOTE|ENTREGUE|S_PRODUTO|S_ITEM", produto + "|" + citem + pp.quantidade + "|||||0|0|.|.|0|-1|.", true) + "</produto>";
+					strProd += "<produto>" + conn.MakeStrDS("produto", "PRODUTO|COR|ESTAMPA|TAMANHO|LOTE|ITEM|QUANTIDADE|QUANTIDADENC|CONFERIDO|PROPORCAO|QTDE_PROP|S_ESTAMPA|S_COR|S_TAMANHO|S_LOTE|ENTREGUE|S_PRODUTO|S_ITEM", produto + "|" + citem + Math.Min(qtde, pp.quantidade) + "|||||0|0|.|.|0|-1|.", true) + "</produto>";
 					prodConf		pm = pp;
 					int				resto = qtde;
 

@@ -50,7 +50,8 @@ INSERT INTO produtos VALUES (10, 'CAM01', 'Camiseta basica', 'F', 0.2), (11, 'CA
 	(12, 'VIT03', 'Vitamina C 500mg', 'T', 0.1);
 INSERT INTO cores VALUES (0, '00', 'Sem cor'), (1, '01', 'Branco'), (2, '02', 'Azul');
 INSERT INTO codigos_barras VALUES ('7890000000101', 10, 1, 0, 'M', 1), ('7890000000102', 10, 2, 0, 'G', 1),
-	('7890000000201', 11, 2, 0, '42', 1), ('7890000000301', 12, 0, 0, 'UN', 1);
+	('7890000000201', 11, 2, 0, '42', 1), ('7890000000301', 12, 0, 0, 'UN', 1), ('7890000000103', 10, 1, 0, 'M', 2),
+	('7890000000900', 11, 2, 0, '42', 1), ('7890000000900', 12, 0, 0, 'UN', 1);
 INSERT INTO local_estoque VALUES (10, NULL, NULL, NULL, NULL, 'A-01-01'), (11, NULL, NULL, NULL, NULL, 'A-02-03'),
 	(12, NULL, NULL, NULL, NULL, 'B-01-02');
 INSERT INTO estoques VALUES (10, 1, 0, 'M', NULL, 1, 50), (12, 0, 0, 'UN', 'L2301', 1, 5), (12, 0, 0, 'UN', 'L2302', 1, 3),
@@ -61,6 +62,8 @@ INSERT INTO inventarios VALUES (1, 'Inventario Matriz 2026', 1, 'I'), (2, 'Inven
 	(3, 'Inventario Matriz 2025', 1, 'A');
 INSERT INTO tipos_volume VALUES (1, 'Caixa pequena'), (2, 'Caixa grande'), (3, 'Fardo');
 INSERT INTO prefaturamentos VALUES (1, 'PF1001', 1, 1, '2026-12-10', 'Loja Centro', 'V', 'F', 'F', 'F', NULL, NULL),
-	(2, 'PF1002', 1, 2, '2026-12-11', 'Loja Bairro', 'V', 'F', 'F', 'F', NULL, NULL);
+	(2, 'PF1002', 1, 2, '2026-12-11', 'Loja Bairro', 'V', 'F', 'F', 'F', NULL, NULL),
+	(3, 'PF1003', 1, 3, '2026-12-12', 'Loja Praia', 'V', 'F', 'F', 'F', NULL, NULL);
 INSERT INTO prefaturamento_itens VALUES (1, 10, '1', 1, 0, 'M', 2, 0, 0), (1, 11, '2', 2, 0, '42', 1, 0, 0),
-	(2, 12, '1', 0, 0, 'UN', 2, 0, 0), (2, 10, '2', 2, 0, 'G', 1, 0, 0);
+	(2, 12, '1', 0, 0, 'UN', 2, 0, 0), (2, 10, '2', 2, 0, 'G', 1, 0, 0),
+	(3, 10, '1', 1, 0, 'M', 1, 0, 0), (3, 10, '2', 1, 0, 'M', 2, 0, 0), (3, 12, '3', 0, 0, 'UN', 1, 0, 1), (3, 12, '4', 0, 0, 'UN', 1, 0, 0);

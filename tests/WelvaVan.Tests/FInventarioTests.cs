@@ -56,6 +56,9 @@ namespace WelvaVan.Tests
 				Le(f, "7890000000301");
 				Le(f, "l2301");
 				Assert.Equal("Barra do Produto", label2.Text);
+				// A grouping whose CAL02 row comes before the lot-controlled VIT03 row.
+				Le(f, "7890000000900");
+				Le(f, "l2302");
 
 				Assert.Equal(new[] { "Atenção Produto não encontrado" }, Tela.Executa(() => Le(f, "999")));
 
@@ -65,7 +68,7 @@ namespace WelvaVan.Tests
 				Le(f, "7890000000102");
 				Assert.Equal(6, Tela.Campo<ListView>(f, "lvProds").Items.Count);
 
-				Assert.Equal("DOC1,1,1,10,M,1,;DOC1,1,1,11,42,3,;DOC1,1,1,12,UN,1,L2301;" +
+				Assert.Equal("DOC1,1,1,10,M,1,;DOC1,1,1,11,42,3,;DOC1,1,1,12,UN,1,L2301;DOC1,1,1,11,42,1,;DOC1,1,1,12,UN,1,L2302;" +
 					"DOC1,2,2,10,G,1,;DOC1,2,2,10,G,1,;DOC1,2,2,10,G,1,",
 					a.Le("SELECT documento || ',' || inventario || ',' || filial || ',' || produto || ',' || tamanho || ','" +
 						" || quantidade || ',' || lote FROM inventario_produtos ORDER BY rowid"));

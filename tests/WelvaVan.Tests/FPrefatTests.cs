@@ -10,7 +10,7 @@ namespace WelvaVan.Tests
 		{
 			FPrefat f = new FPrefat();
 			f.conn = a.conn;
-			f.username = "op";
+			f.username = "José";
 			f.Show();
 			Tela.Campo<TextBox>(f, "tbNumero").Text = numero;
 			Tela.Tecla(f, "textBox1_KeyDown", Keys.Enter);
@@ -49,7 +49,7 @@ namespace WelvaVan.Tests
 			using (Ambiente a = new Ambiente())
 			{
 				FPrefat f = Abre(a, "PF1001");
-				Assert.Equal("T,op", a.Le("SELECT conferindo || ',' || userconferido FROM prefaturamentos WHERE prefaturamento = 1"));
+				Assert.Equal("T,José", a.Le("SELECT conferindo || ',' || userconferido FROM prefaturamentos WHERE prefaturamento = 1"));
 				Assert.Equal(new[] { "2 CAM01", "1 CAL02" }, Pendentes(f));
 				Assert.Equal("CAM01", Tela.Campo<Label>(f, "lbCodigo").Text);
 
@@ -62,7 +62,7 @@ namespace WelvaVan.Tests
 				Assert.Equal("10,M,1;10,M,1;11,42,1", a.Le("SELECT produto || ',' || tamanho || ',' || quantidade" +
 					" FROM prefaturamento_produtos WHERE prefaturamento = 1 ORDER BY produto"));
 				Assert.Equal("1,1.5", a.Le("SELECT tipo_volume || ',' || peso FROM prefaturamento_caixas WHERE prefaturamento = 1"));
-				Assert.Equal("T,T,F,op", a.Le("SELECT conferencia || ',' || conferido || ',' || conferindo || ',' || userconferido" +
+				Assert.Equal("T,T,F,José", a.Le("SELECT conferencia || ',' || conferido || ',' || conferindo || ',' || userconferido" +
 					" FROM prefaturamentos WHERE prefaturamento = 1"));
 				Assert.False(Tela.Campo<Panel>(f, "panelConfere").Visible);
 				Assert.True(Tela.Campo<TextBox>(f, "tbNumero").Enabled);
@@ -103,7 +103,7 @@ namespace WelvaVan.Tests
 				Tela.Executa(() => Tela.Clique(f, "pictureBox1_Click"), d =>
 				{
 					ListView lv = Tela.Campo<ListView>(d, "lvPref");
-					Assert.Equal(new[] { "PF1001", "PF1002" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
+					Assert.Equal(new[] { "PF1001", "PF1002", "PF1003" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
 					lv.Items[1].Selected = true;
 					Tela.Clique(d, "menuItem1_Click");
 				});
@@ -121,6 +121,41 @@ namespace WelvaVan.Tests
 				Grava(f, "2");
 
 				Assert.Equal("10,;12,L2301;12,L2302", a.Le("SELECT produto || ',' || lote FROM prefaturamento_produtos ORDER BY produto, lote"));
+			}
+		}
+
+		[Fact]
+		public void ReadsOverSeveralLines()
+		{
+			using (Ambiente a = new Ambiente())
+			{
+				FPrefat f = Abre(a, "PF1003");
+				Assert.Equal(new[] { "1 CAM01", "2 CAM01", "1 VIT03" }, Pendentes(f));
+				// A pack of two spans both CAM01 lines; a second one, with one unit left, is refused whole.
+				Le(f, "7890000000103");
+				Assert.Equal(new[] { "Atenção Nenhum lote encontrado para referencia" }, Tela.Executa(() => Le(f, "7890000000103")));
+				Assert.Equal(new[] { "1 CAM01", "1 VIT03" }, Pendentes(f));
+				// The VIT03 line to check comes after one already checked.
+				Assert.Empty(Tela.Executa(() =>
+				{
+					Le(f, "7890000000101");
+					Le(f, "7890000000301");
+					Le(f, "L2301");
+				}));
+				Assert.Empty(Pendentes(f));
+				// Undoing the VIT03 read reaches the line checked on loading, which has no batches.
+				Assert.Empty(Tela.Executa(() => Tela.Clique(f, "pictureBox2_Click"), d =>
+				{
+					Tela.Campo<ListView>(d, "lvItens").Items[2].Selected = true;
+					Tela.Clique(d, "menuItem1_Click");
+				}));
+				Assert.Equal(new[] { "1 VIT03" }, Pendentes(f));
+				Le(f, "7890000000301");
+				Le(f, "L2301");
+				Grava(f, "1");
+
+				Assert.Equal("10,1;10,1;10,1;12,1", a.Le("SELECT produto || ',' || quantidade FROM prefaturamento_produtos" +
+					" WHERE prefaturamento = 3 ORDER BY produto, quantidade"));
 			}
 		}
 
