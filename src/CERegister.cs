@@ -143,7 +143,7 @@ namespace WelvaVan
 		/// </summary>
 		public static string RegGetStringValue(RegRoot root,string Path, string Attr)
 		{
-			uint key;
+			uint key = 0;
 			string Value;
 			try 
 			{
@@ -154,6 +154,8 @@ namespace WelvaVan
 			}
 			catch (Exception)
 			{
+				if (key != 0)
+					RegCloseKey(key);
 				return "";
 			}
 		}

@@ -285,7 +285,7 @@ namespace WelvaVan
 		{
 			if (lvNotas.SelectedIndices.Count > 0)
 			{
-				lvNotas.Items.Remove(lvNotas.FocusedItem);
+				lvNotas.Items.RemoveAt(lvNotas.SelectedIndices[0]);
 			}
 		}
 
@@ -324,6 +324,8 @@ namespace WelvaVan
 							conn.MakeStrDS("ITEN","ORIGEM|TIPO_ORIGEM", s + "|" + t, true) +"</iten>";
 						cod += stEmbarque;					
 					}
+					if (idEmbarque == -9999999 && (idFilial == -9999999 || idTransp == -9999999))
+						throw new WTSError("Filial ou transportadora não encontrada");
 					if (idEmbarque == -9999999 && idFilial != -9999999 && idTransp != -9999999)
 					{
 						string COD_NOVO;
