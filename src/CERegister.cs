@@ -71,10 +71,10 @@ namespace WelvaVan
 		private static uint CreateKey(RegRoot root, string Path)
 		{
 			uint key = 0;
-			uint tmp = 0;
+			uint disposition = 0;
 			// Zero options and access rights are passed; any nonzero result is treated as failure.
-			int gg= RegCreateKeyEx((uint)root,Path,0,string.Empty,0,0,0,ref key,ref tmp);            
-			if (gg != 0)
+			int result= RegCreateKeyEx((uint)root,Path,0,string.Empty,0,0,0,ref key,ref disposition);            
+			if (result != 0)
 				throw  new System.Exception("Can't create key");
 			return key;
 		}
@@ -82,8 +82,8 @@ namespace WelvaVan
 		{
 			uint Key=0;
 			// Throws on any nonzero result; RegGetStringValue turns that into an empty string.
-			int gg=RegOpenKeyEx((uint)root,Path,0,0,ref Key);            
-			if (gg != 0)
+			int result=RegOpenKeyEx((uint)root,Path,0,0,ref Key);            
+			if (result != 0)
 				throw new Exception("Can't open key");
 			return Key;
 		}
@@ -93,8 +93,8 @@ namespace WelvaVan
 		{
 			// Writes ASCII bytes, so characters outside ASCII do not survive. The length is the
 			// character count, which equals the byte count only for ASCII.
-			int gg = RegSetValueEx(Key,Name,0,REG_SZ,System.Text.Encoding.ASCII.GetBytes(Value),Value.Length); 
-			if (gg != 0)
+			int result = RegSetValueEx(Key,Name,0,REG_SZ,System.Text.Encoding.ASCII.GetBytes(Value),Value.Length); 
+			if (result != 0)
 				throw new Exception("Can't set value");
 			return Key;
 		}
@@ -112,11 +112,11 @@ namespace WelvaVan
 				throw new Exception("The key is not of string value");
 			// Empty data gives a zero-length array, and taking the address of element 0 then
 			// throws, which the caller turns into "".
-			byte[] chNullArray = new byte[cbData];
-			fixed (byte* lpData = &chNullArray[0])
+			byte[] buffer = new byte[cbData];
+			fixed (byte* lpData = &buffer[0])
 			{
-				int gg=RegQueryValueEx(Key,Name,0,out Type,lpData,ref cbData);
-				if (gg != 0)
+				int result=RegQueryValueEx(Key,Name,0,out Type,lpData,ref cbData);
+				if (result != 0)
 					throw new Exception("Can't get value");
 			}
 
@@ -125,7 +125,7 @@ namespace WelvaVan
 			for (int i=0;i<cbData;i++)
 			{                
 				// Each byte becomes one char, matching the ASCII writer in SetStringValue.
-				chValue[i]=(char)chNullArray[i];
+				chValue[i]=(char)buffer[i];
 			}
 			string Value=new string(chValue);
 			// The value is stored with a double null suffix by RegSetStringValue; text from the
