@@ -102,9 +102,7 @@ namespace WelvaVan
                 }
             }
 
-            if (OneRecord)
-                Result = (Result != null) ? Result : "";
-            else
+            if (!OneRecord)
                 Result = Result + "</" + dsName + ">  <<@>>";
 
             return Result;
@@ -190,7 +188,6 @@ namespace WelvaVan
                 int p = 0;
                 int pp;
                 int rq = 0;
-                p = 0;
 
                 while (RequiredResults != "")
                 {
