@@ -214,7 +214,7 @@ namespace WelvaVan
 			{
 				// Enter key. The caption of label2 acts as the input-mode state: barcode, lot or
 				// quantity.
-				if(e.KeyValue == 13) 
+				if(e.KeyCode == Keys.Enter) 
 				{
 					tbBarra.Text = tbBarra.Text.ToUpper();
 					if(label2.Text.Equals("Barra do Produto")) 
@@ -323,7 +323,7 @@ namespace WelvaVan
 						tbBarra.MaxLength = 25;
 					}
 				}
-				else if(e.KeyValue == 27) 
+				else if(e.KeyCode == Keys.Escape) 
 				{
 					// Escape - Limpa qualquer tentativa e volta no começo.
 					Qtde = 1;
@@ -349,7 +349,7 @@ namespace WelvaVan
 
 		private void tbDocto_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e) 
 		{
-			if(e.KeyValue == 13) 
+			if(e.KeyCode == Keys.Enter) 
 			{
 				tbBarra.Focus();
 			}

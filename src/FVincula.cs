@@ -144,7 +144,7 @@ namespace WelvaVan
 		}
 		private void textBox1_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			if (e.KeyChar == (char)13)
+			if (e.KeyChar == '\r')
 			{  //Enter
 				try
 				{

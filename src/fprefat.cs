@@ -189,7 +189,7 @@ namespace WelvaVan
 		}
 		private void textBox1_KeyDown(object sender, KeyEventArgs e)
 		{
-			if (e.KeyValue == 13)
+			if (e.KeyCode == Keys.Enter)
 			{
 				LocalizaPrefat();
 			}
@@ -803,7 +803,7 @@ namespace WelvaVan
 		}
 		private void tbBarra_KeyDown(object sender, KeyEventArgs e)
 		{
-			if (e.KeyValue == 13)
+			if (e.KeyCode == Keys.Enter)
 			{
 				if (tbBarra.Text.Length > 0)
 				{
@@ -817,7 +817,7 @@ namespace WelvaVan
 					}
 				}
 			}
-			else if (e.KeyValue == 27)
+			else if (e.KeyCode == Keys.Escape)
 			{
 				HeaderLV("Barra:");
 				tbBarra.Text = "";
