@@ -300,7 +300,7 @@ namespace WelvaVan
 							switch(i)
 							{
 								case 2:
-									string pedido = si.Text.ToString();
+									string pedido = si.Text;
 									if(pedido.CompareTo(tbNFe.Text) == 0)
 									{
 										// Removing from the collection being iterated is only
@@ -310,7 +310,7 @@ namespace WelvaVan
 									}
 									break;
 								case 3:
-									string idnfe = si.Text.ToString();
+									string idnfe = si.Text;
 									if(idnfe.CompareTo(tbNFe.Text) == 0)
 									{
 										lvNotas.Items.Remove(li);

@@ -57,7 +57,7 @@ namespace WelvaVan
 							foreach (DataRow r in t.Rows)
 							{
 								string str = (r["cod_filial"] as string) + " " + (r["nome"] as string);
-								cbFilial.Items.Add((object)str);
+								cbFilial.Items.Add(str);
 							}
 						}
 						dsTra = conn.ExecuteCMD("millenium.transportadoras.lista_simples", "", "",
@@ -67,7 +67,7 @@ namespace WelvaVan
 							foreach (DataRow r in t.Rows)
 							{
 								string str = (r["cod_transportadora"] as string) + " " + (r["nome"] as string);
-								cbTransp.Items.Add((object)str);
+								cbTransp.Items.Add(str);
 							}
 						}
 						break;
@@ -78,7 +78,7 @@ namespace WelvaVan
 							foreach (DataRow r in t.Rows)
 							{
 								string str = (r["cod_embarque"] as string);
-								cbEmbarque.Items.Add((object)str);
+								cbEmbarque.Items.Add(str);
 							}
 						break;
 				}
@@ -229,7 +229,7 @@ namespace WelvaVan
 							switch (idx)
 							{
 								case 2:
-									string str = (string) subitem.Text;
+									string str = subitem.Text;
 									if (str.CompareTo(tbNFe.Text) == 0)
 									{
 										tbNFe.Text = "";
@@ -312,10 +312,10 @@ namespace WelvaVan
 							switch (idx)
 							{
 								case 3:
-									t = (string) subitem.Text;
+									t = subitem.Text;
 									break;
 								case 4:
-									s = (string) subitem.Text;
+									s = subitem.Text;
 									break;
 							}
 							idx ++;

@@ -54,10 +54,10 @@ namespace WelvaVan
 					switch(i)
 					{
 						case 1:
-							peso = si.Text.ToString();
+							peso = si.Text;
 							break;
 						case 2:
-							tipo = si.Text.ToString();
+							tipo = si.Text;
                             break;
                         default:
                             break;
