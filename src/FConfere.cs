@@ -300,8 +300,8 @@ namespace WelvaVan
 							switch(i)
 							{
 								case 2:
-									string pedido = si.Text;
-									if(pedido.CompareTo(tbNFe.Text) == 0)
+									string nro_objeto = si.Text;
+									if(nro_objeto.CompareTo(tbNFe.Text) == 0)
 									{
 										// Removing from the collection being iterated is only
 										// allowed because both loops break right after.
