@@ -302,27 +302,24 @@ namespace WelvaVan
 					foreach (ListViewItem item in lvNotas.Items)
 					{
 						int idx = 0;
-						string s = "";
-						string t = "";
-
-						string stEmbarque = "";
+						string origem = "";
+						string tipoOrigem = "";
 
 						foreach (ListViewItem.ListViewSubItem subitem in item.SubItems)
 						{
 							switch (idx)
 							{
 								case 3:
-									t = subitem.Text;
+									tipoOrigem = subitem.Text;
 									break;
 								case 4:
-									s = subitem.Text;
+									origem = subitem.Text;
 									break;
 							}
 							idx ++;
 						}
-						stEmbarque += "<iten>" +
-							conn.MakeStrDS("ITEN","ORIGEM|TIPO_ORIGEM", s + "|" + t, true) +"</iten>";
-						cod += stEmbarque;					
+						cod += "<iten>" +
+							conn.MakeStrDS("ITEN","ORIGEM|TIPO_ORIGEM", origem + "|" + tipoOrigem, true) +"</iten>";
 					}
 					if (idEmbarque == -9999999 && (idFilial == -9999999 || idTransp == -9999999))
 						throw new WTSError("Filial ou transportadora não encontrada");
