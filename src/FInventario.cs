@@ -185,7 +185,7 @@ namespace WelvaVan
 				// value containing "|" would shift the fields.
 				string iargs = "AC|" + idInventario + "|" + tbDocto.Text + "|" + iFilial
 					+ "|" + (row["produto"] as string) + "|" + (row["cor"] as string) + "|" + (row["tamanho"] as string) + "|" + (row["estampa"] as string) + "|" + Qtde.ToString() + "|" + lote;
-				DataSet ds1 = conn.ExecuteCMD("millenium.inventarios.inclui_produtos", "tipo|inventario|documento|filial|produto|cor|tamanho|estampa|quantidade|lote", iargs,"");
+				conn.ExecuteCMD("millenium.inventarios.inclui_produtos", "tipo|inventario|documento|filial|produto|cor|tamanho|estampa|quantidade|lote", iargs,"");
 				// Rotina para inserir o produto no painel.
 				ListViewItem li = new ListViewItem(Qtde.ToString());
 				// Adiciona o código do produto
