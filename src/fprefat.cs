@@ -97,31 +97,26 @@ namespace WelvaVan
 		{
 			try
 			{
-				bool		loc = false;
 				foreach (cadCores cc2 in cc)
 				{
 					if (cc2.cor == icor)
 					{
-						loc = true;
 						return cc2;
 					}
 				}
-				if (!loc)
+				DataSet		ds;
+
+				ds = conn.ExecuteCMD("millenium.cores.consulta", "cor", icor.ToString(), "cor|cod_cor|descricao");
+				foreach (DataTable tab in ds.Tables)
 				{
-					DataSet		ds;
-
-					ds = conn.ExecuteCMD("millenium.cores.consulta", "cor", icor.ToString(), "cor|cod_cor|descricao");
-					foreach (DataTable tab in ds.Tables)
+					foreach (DataRow row in tab.Rows)
 					{
-						foreach (DataRow row in tab.Rows)
-						{
-							cadCores	cXX;
+						cadCores	cadCor;
 
-							cXX.cor = int.Parse(row["cor"] as string);
-							cXX.descricao = (row["cod_cor"] as string) + "-" + (row["descricao"] as string);
-							cc.Add(cXX);
-							return cXX;
-						}
+						cadCor.cor = int.Parse(row["cor"] as string);
+						cadCor.descricao = (row["cod_cor"] as string) + "-" + (row["descricao"] as string);
+						cc.Add(cadCor);
+						return cadCor;
 					}
 				}
 			}
@@ -130,11 +125,11 @@ namespace WelvaVan
 				MessageBox.Show("Atenção " + es.Message);
 			}
 			// sem descrição
-			cadCores	cYY;
+			cadCores	semCadastro;
 				
-			cYY.cor = icor;
-			cYY.descricao = "Cor não cadastrada";
-			return cYY;
+			semCadastro.cor = icor;
+			semCadastro.descricao = "Cor não cadastrada";
+			return semCadastro;
 		}
 		private void HeaderLV(string caption)
 		{
