@@ -923,15 +923,12 @@ namespace WelvaVan
 				fVolumes.CarregaTipos(pesoTot);
 				fVolumes.ShowDialog();
 				string		strProd = "";
-				prodConf	pp;
-
 				// py is a working copy of pc that CheckQtde uses up, so pc stays intact if saving
 				// fails.
 				py.Clear();
 				foreach (prodConf pc2 in pc)
 				{
-					pp = pc2;
-					py.Add(pp);
+					py.Add(pc2);
 				}
 				foreach (prodInfo pi2 in pi)
 				{
