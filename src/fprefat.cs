@@ -693,8 +693,8 @@ namespace WelvaVan
 						string		lotenc = tbBarra.Text;
 						int			iqtde = int.Parse(row["quantidade"] as string);
 						prodInfo	pp2 = LocalizaProd(iprod);
-						itensProd	uu2 = LocalizaItem2(pp2, iCor, istampa, itemstam, 0);
-						foreach (infoLote iLi in uu2.lotes)
+						itensProd	item = LocalizaItem2(pp2, iCor, istampa, itemstam, 0);
+						foreach (infoLote iLi in item.lotes)
 						{
 							if (iLi.Lote == tbBarra.Text)
 							{
@@ -718,10 +718,10 @@ namespace WelvaVan
 						AddProdCNF(iprod, iCor, istampa, itemstam, lotenc, iqtde);
 						// Struct elements are copied, so the batch is replaced at the same index
 						// to keep the list order shown on screen.
-						int		pt = uu2.lotes.IndexOf(li);
-						uu2.lotes.Remove(li);
+						int		pt = item.lotes.IndexOf(li);
+						item.lotes.Remove(li);
 						li.used++;
-						uu2.lotes.Insert(pt, li);
+						item.lotes.Insert(pt, li);
 						HeaderLV("Barra:");
 						tbBarra.Text = "";
 						tbBarra.Focus();
@@ -760,7 +760,7 @@ namespace WelvaVan
 							ShowItem(pp2);
 							// Throws if this product, colour and size has nothing left to check,
 							// before any batch prompt.
-							itensProd	uu2 = LocalizaItem2(pp2, iCor, istampa, itemstam, 0);
+							itensProd	item = LocalizaItem2(pp2, iCor, istampa, itemstam, 0);
 							lbQtde.ForeColor = System.Drawing.Color.Red; 
 							lbLocal.ForeColor = System.Drawing.Color.Red; 
 							lbCodigo.ForeColor = System.Drawing.Color.Red; 
@@ -769,7 +769,7 @@ namespace WelvaVan
 							{
 								Barra = tbBarra.Text;
 								HeaderLV("Lote:");
-								if (UpdLote(pp2, uu2))
+								if (UpdLote(pp2, item))
 									tbBarra.Text = "";
 								else
 								{
@@ -827,8 +827,8 @@ namespace WelvaVan
 
 			foreach (prodConf pp in pc)
 			{
-				prodInfo	pi = LocalizaProd(pp.produto);
-				fItens.AddItem(pp.produto, pi.codigo, pp.lote, pi.descricao);
+				prodInfo	pa = LocalizaProd(pp.produto);
+				fItens.AddItem(pp.produto, pa.codigo, pp.lote, pa.descricao);
 				cont++;
 			}
 			if (cont == 0)
@@ -843,13 +843,13 @@ namespace WelvaVan
 				{
 					if (pp.produto == fItens.selProduto & pp.lote == fItens.selLote)
 					{
-						prodInfo		pi = LocalizaProd(pp.produto);
+						prodInfo		pa = LocalizaProd(pp.produto);
 						// Undo passes the negative quantity so the checked count goes back. Only
 						// the first read matching product and batch is removed. A line whose
 						// batches were never loaded (checked when the order was loaded) has none
 						// to give back.
-						itensProd		it = LocalizaItem2(pi, pp.cor, pp.estampa, pp.tamanho, pp.quantidade*-1);
-						if (pi.lote & it.lotes != null)
+						itensProd		it = LocalizaItem2(pa, pp.cor, pp.estampa, pp.tamanho, pp.quantidade*-1);
+						if (pa.lote & it.lotes != null)
 						{
 							foreach (infoLote li in it.lotes)
 							{
