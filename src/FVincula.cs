@@ -323,7 +323,7 @@ namespace WelvaVan
 					}
 					if (idEmbarque == -9999999 && (idFilial == -9999999 || idTransp == -9999999))
 						throw new WTSError("Filial ou transportadora não encontrada");
-					if (idEmbarque == -9999999 && idFilial != -9999999 && idTransp != -9999999)
+					if (idEmbarque == -9999999)
 					{
 						string COD_NOVO;
 						do
