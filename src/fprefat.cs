@@ -926,10 +926,7 @@ namespace WelvaVan
 				// py is a working copy of pc that CheckQtde uses up, so pc stays intact if saving
 				// fails.
 				py.Clear();
-				foreach (prodConf pc2 in pc)
-				{
-					py.Add(pc2);
-				}
+				py.AddRange(pc);
 				foreach (prodInfo pi2 in pi)
 				{
 					foreach (itensProd ip in pi2.itens)
