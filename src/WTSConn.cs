@@ -115,7 +115,6 @@ namespace WelvaVan
 
         public bool LocateRow(DataSet dsName, String FieldName, String FieldValue, out DataRow resultRow)
         {
-            bool ret = false;
             resultRow = null;
             foreach (DataTable dt in dsName.Tables)
             {
@@ -124,29 +123,26 @@ namespace WelvaVan
                     string str = dr[FieldName] as string;
                     if (string.Equals(str, FieldValue))
                     {
-                        ret = true;
                         resultRow = dr;
-                        return ret;
+                        return true;
                     }
                 }
             }
-            return ret;
+            return false;
         }
 
         public bool FirstRow(DataSet dsName, out DataRow resultRow)
         {
-            bool ret = false;
             resultRow = null;
             foreach (DataTable dt in dsName.Tables)
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    ret = true;
                     resultRow = dr;
-                    return ret;
+                    return true;
                 }
             }
-            return ret;
+            return false;
         }
 
         public string GetCounter(String nome, int tamanho)
