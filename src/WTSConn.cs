@@ -15,6 +15,8 @@ namespace WelvaVan
         private int fHostPort;
         private int GCCount = 0;
         private TcpClient cli;
+        // The protocol's code page, one byte per character both ways.
+        private static readonly Encoding CodePage = Encoding.GetEncoding(1252);
         
         public WTSConn(string HostAddr, int HostPort, bool GPRS)
         {
@@ -215,7 +217,7 @@ namespace WelvaVan
 
                     for (int start = 0; start <= strRes.Length; start += 2048)
                     {
-                        Byte[] data = Encoding.GetEncoding(1252).GetBytes(strRes.Substring(start, Math.Min(strRes.Length - start, 2048)));
+                        Byte[] data = CodePage.GetBytes(strRes.Substring(start, Math.Min(strRes.Length - start, 2048)));
                         // Send the message to the connected TcpServer. 
                         stream.Write(data, 0, data.Length);
                     }
@@ -230,7 +232,7 @@ namespace WelvaVan
                         retCount = stream.Read(data, 0, data.Length);
 
                         // Translate byte array to string
-                        string responseData = System.Text.Encoding.GetEncoding(1252).GetString(data, 0, retCount);
+                        string responseData = CodePage.GetString(data, 0, retCount);
 
                         strRes = strRes + responseData;
                         // A zero-byte read means the server closed the connection. This error,
